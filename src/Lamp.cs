@@ -28,12 +28,13 @@ namespace SensorHub.Lamp
             string dataValue = requestInfo.Parameters[8];
             string oid = requestInfo.Parameters[9];
 
-            // An oid containing "-" gets a bare HTTP 200 and the session is closed; execution
-            // still continues below.
+            // An oid containing "-" gets a bare HTTP 200 and the session is closed; nothing else
+            // is done with the frame.
             if(oid.Contains("-"))
             {
                 session.Send("HTTP/1.1 200 OK\r\n\r\n\r\n");
                 session.Close();
+                return;
             }
 
             string devName = "单灯控制器";

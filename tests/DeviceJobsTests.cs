@@ -82,15 +82,20 @@ namespace SensorHub.Lamp.Tests
         }
 
         [Fact]
-        public void probeIsAnsweredAndClosed()
+        public void probeIsAnsweredAndClosedAndNothingElseRuns()
         {
-            using Peer hub = Peer.hub("HUB-P");
-            hub.send("Lamp 05 HUB-P 1 LAMP0001 0 0 0590 0  -");
+            using Peer platform = Peer.platform();
+            using Peer probe = Peer.hub("HUB-P");
+            probe.send("Lamp 05 HUB-P 1 LAMP0009 0 0 0590 0 " + Date + Current + " -");
 
-            Assert.Equal("HTTP/1.1 200 OK", hub.receive());
-            Assert.Equal("", hub.receive());
-            Assert.Equal("", hub.receive());
-            Assert.Null(hub.receive());
+            Assert.Equal("HTTP/1.1 200 OK", probe.receive());
+            Assert.Equal("", probe.receive());
+            Assert.Equal("", probe.receive());
+            Assert.Null(probe.receive());
+
+            using Peer hub = Peer.hub("HUB-P2");
+            hub.send("Lamp 05 HUB-P2 1 LAMP0001 0 0 0590 0 " + Date + Current + " 1");
+            Assert.Equal("LAMP0001", (string)JObject.Parse(platform.receive())["devCode"]);
         }
 
         [Fact]
