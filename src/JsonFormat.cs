@@ -14,12 +14,7 @@ namespace SensorHub.Lamp
         /// <summary>
         /// 数据体
         /// </summary>
-        private List<DatasJson> d;
-        public List<DatasJson> datas
-        {
-            get { return this.d; }
-            set { this.d = value; }
-        }
+        public List<DatasJson> datas { get; set; }
         public LampEventJson(string bType,
          List<string> eventType,
             List<DatasJson> datas,
@@ -34,23 +29,18 @@ namespace SensorHub.Lamp
     /// </summary>
     public class LampDatasJson : DatasJson
     {
-        private float e;
-        private float f;
-        private float g;
-        private float h;
-
-        public float electricity_1 { get => e; set => e = value; }
-        public float voltage_1 { get => f; set => f = value; }
+        public float electricity_1 { get; set; }
+        public float voltage_1 { get; set; }
         /// <summary>
         /// DefaultValueHandling.Ignore with DefaultValue(-1.0) omits this field when it equals -1,
         /// so a single-channel lamp serializes without channel two keys.
         /// </summary>
         [JsonProperty("electricity_2", DefaultValueHandling = DefaultValueHandling.Ignore)]
         [DefaultValue(-1.0)]
-        public float electricity_2 { get => g; set => g = value; }
+        public float electricity_2 { get; set; }
         [JsonProperty("voltage_2", DefaultValueHandling = DefaultValueHandling.Ignore)]
         [DefaultValue(-1.0)]
-        public float voltage_2 { get => h; set => h = value; }
+        public float voltage_2 { get; set; }
 
         public LampDatasJson(string uptime, float electricity_1, float voltage_1, float electricity_2, float voltage_2) 
         {

@@ -12,64 +12,53 @@ namespace SensorHub.Lamp
         /// <summary>
         ///开始采集
         /// </summary>
-        private string i;
-        public string acqStart { get => i; set => i = value; }
+        public string acqStart { get; set; }
 
-        private short j;
         /// <summary>
         ///间隔
         /// </summary>
-        public short interval { get => j; set => j = value; }
-        private short k;
+        public short interval { get; set; }
         /// <summary>
         /// 次数
         /// </summary>
-        public short times { get => k; set => k = value; }
-        private short l;
+        public short times { get; set; }
         /// <summary>
         /// 重复	
         /// </summary>
-        public short repeat { get => l; set => l = value; }
-        private float m;
+        public short repeat { get; set; }
         /// <summary>
         /// 阈值
         /// </summary>
-        public float thresh { get => m; set => m = value; }
+        public float thresh { get; set; }
 
-        private string n;
         /// <summary>
         /// 通道一开启时间
         /// </summary>
-        public string Channel1TurnOnTime { get => n; set => n = value; }
+        public string Channel1TurnOnTime { get; set; }
 
-        private string o;
         /// <summary>
         /// 通道一关闭时间
         /// </summary>
-        public string Channel1TurnOffTime { get => o; set => o = value; }
+        public string Channel1TurnOffTime { get; set; }
 
-        private string p;
         /// <summary>
         /// 通道二开启时间
         /// </summary>
-        public string Channel2TurnOnTime { get => p; set => p = value; }
+        public string Channel2TurnOnTime { get; set; }
 
-        private string q;
         /// <summary>
         /// 通道二关闭时间
         /// </summary>
-        public string Channel2TurnOffTime { get => q; set => q = value; }
+        public string Channel2TurnOffTime { get; set; }
 
-        private string r;
         /// <summary>
         /// 远程控制
         /// </summary>
-        public string RemoteControl { get => r; set => r = value; }
+        public string RemoteControl { get; set; }
 
-        private short s;
         /// <summary>
         /// 设置亮度
         /// </summary>
-        public short SetBrightness { get => s; set => s = value; }
+        public short SetBrightness { get; set; }
     }
 }

@@ -8,8 +8,6 @@ namespace SensorHub.Lamp
     /// </summary>
     class LampConfigJson : ConfigJson
     {
-        private LampConfigItemsJson t;
-
-        public LampConfigItemsJson configItems { get => t; set => t = value; }
+        public LampConfigItemsJson configItems { get; set; }
     }
 }

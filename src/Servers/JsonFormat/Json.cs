@@ -7,17 +7,11 @@ namespace SensorHub.Servers.JsonFormat
     /// </summary>
     public class Json
     {
-        private string a;
-        private string b;
-        private string c;
-        private object d;
-        private long e;
-
-        public string mType { get => a; set => a = value; }
-        public string devType { get => b; set => b = value; }
-        public string devCode { get => c; set => c = value; }
-        public object mBody { get => d; set => d = value; }
-        public long ts { get => e; set => e = value; }
+        public string mType { get; set; }
+        public string devType { get; set; }
+        public string devCode { get; set; }
+        public object mBody { get; set; }
+        public long ts { get; set; }
 
         public Json(string mType, string devType, string devCode, object mBody, long ts)
         {
@@ -31,13 +25,9 @@ namespace SensorHub.Servers.JsonFormat
 
     public class EventJson
     {
-        private string a;
-        private List<string> b;
-        private string c;
-
-        public string bType { get => a; set => a = value; }
-        public List<string> eventType { get => b; set => b = value; }
-        public string logTime { get => c; set => c = value; }
+        public string bType { get; set; }
+        public List<string> eventType { get; set; }
+        public string logTime { get; set; }
 
         public EventJson(string bType, List<string> eventType, string logTime)
         {
@@ -49,15 +39,10 @@ namespace SensorHub.Servers.JsonFormat
 
     public class DataJson
     {
-        private string a;
-        private int b;
-        private List<DatasJson> c;
-        private string d;
-
-        public string bType { get => a; set => a = value; }
-        public int cell { get => b; set => b = value; }
-        public List<DatasJson> datas { get => c; set => c = value; }
-        public string logTime { get => d; set => d = value; }
+        public string bType { get; set; }
+        public int cell { get; set; }
+        public List<DatasJson> datas { get; set; }
+        public string logTime { get; set; }
 
         public DataJson(string bType, int cell, List<DatasJson> datas, string logTime)
         {
@@ -73,9 +58,7 @@ namespace SensorHub.Servers.JsonFormat
     /// </summary>
     public class DatasJson
     {
-        private string a;
-
-        public string uptime { get => a; set => a = value; }
+        public string uptime { get; set; }
     }
 
     /// <summary>
@@ -83,12 +66,8 @@ namespace SensorHub.Servers.JsonFormat
     /// </summary>
     public class ConfigJson
     {
-        private string a;
-        private string b;
-        private string c;
-
-        public string bType { get => a; set => a = value; }
-        public string concentratorCode { get => b; set => b = value; }
-        public string netType { get => c; set => c = value; }
+        public string bType { get; set; }
+        public string concentratorCode { get; set; }
+        public string netType { get; set; }
     }
 }
