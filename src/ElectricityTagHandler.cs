@@ -53,8 +53,7 @@ namespace SensorHub.Lamp
             // Bytes keep the order they appear in the string and BitConverter reads them in
             // machine order, so on little-endian hosts "0000803F" gives 1.0f.
             byte[] b = new byte[4] { byte.Parse(src.Substring(0, 2), NumberStyles.HexNumber), byte.Parse(src.Substring(2, 2), NumberStyles.HexNumber), byte.Parse(src.Substring(4, 2), NumberStyles.HexNumber), byte.Parse(src.Substring(6, 2), NumberStyles.HexNumber) };
-            Single d = BitConverter.ToSingle(b, 0);
-            return d;
+            return BitConverter.ToSingle(b, 0);
         }
     }
 }

@@ -186,7 +186,7 @@ namespace SensorHub.Lamp
                     byte[] ACK = new byte[2];
                     ACK[0] = Common.getRespOperType(opeType, true);
                     ACK[1] = 0x90;
-                    Common.sender433Config(session, targetDevice, ACK, (byte)5);
+                    Common.sender433Config(session, targetDevice, ACK, 5);
                 }
                 catch (Exception e)
                 {

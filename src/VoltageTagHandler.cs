@@ -50,8 +50,7 @@ namespace SensorHub.Lamp
             // Bytes are taken in string order and read in machine byte order, so "0000803F" gives
             // 1.0f on little-endian hosts.
             byte[] b = new byte[4] { byte.Parse(src.Substring(0, 2), NumberStyles.HexNumber), byte.Parse(src.Substring(2, 2), NumberStyles.HexNumber), byte.Parse(src.Substring(4, 2), NumberStyles.HexNumber), byte.Parse(src.Substring(6, 2), NumberStyles.HexNumber) };
-            Single d = BitConverter.ToSingle(b, 0);
-            return d;
+            return BitConverter.ToSingle(b, 0);
         }
     }
 }
